@@ -67,7 +67,7 @@ public class Board : MonoBehaviour {
 		occluder = GameObject.Find("background_frame").GetComponent<BoxCollider>();
 		// The occluder blocks input while tiles are still moving in, and TileFell disables it once
 		// the last tile has landed.
-		if (PlayerPrefs.GetString("savedBoard"+GameManager.instance.gameType+""+GameManager.instance.gameLanguage) == "_") {
+		if (PlayerPrefs.GetString("savedBoard"+GameManager.instance.gameType+""+GameManager.instance.gameLanguage, "_") == "_") {
 			occluder.enabled = true;
 		}
 

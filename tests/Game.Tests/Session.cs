@@ -83,13 +83,24 @@ sealed class Session : IDisposable
         return new[] { Int("gameLanguage", 1), Int("introsEnabled", 0), Str("savedBoard" + mode + "1", board), Str("savedBoardWordsUsed" + mode + "1", words) };
     }
 
-    /// <summary>Starts a saved game of that mode from the main menu and lets its tiles land.</summary>
+    /// <summary>A saved board, a string of letters a column, from the bottom up, then the counts.</summary>
+    public static string Board(string counts, params string[] columns)
+    {
+        StringBuilder board = new StringBuilder();
+        for (int x = 0; x < columns.Length; x++)
+            for (int y = 0; y < columns[x].Length; y++) board.Append(columns[x][y] + "," + x + "," + y + ";");
+        return board + counts;
+    }
+
+    /// <summary>Resumes a saved game of that mode from the main menu and lets its tiles land.</summary>
     public static Session Play(int mode, string board, string words = "")
     {
         Session session = new Session(Saved(mode, board, words));
-        session.Do("click btn_newGame", "click " + new[] { "btn_simple", "btn_puzzle", "btn_survival" }[mode], "wait 2");
+        session.Do("click btn_newGame", "click " + new[] { "btn_simple", "btn_puzzle", "btn_survival" }[mode], "wait 3");
         return session;
     }
+
+    public static Tile Tile(int x, int y) { return GameObject.Find("tile_" + x + "_" + y).GetComponent<Tile>(); }
 
     public static GameObject Find(string name) { return GameObject.Find(name); }
 }
