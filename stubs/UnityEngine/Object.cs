@@ -29,8 +29,7 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
-            GameObject copy = Engine.Clone((GameObject)original, position, rotation);
-            return copy;
+            return Engine.Clone((GameObject)original, position, rotation);
         }
 
         public static void Destroy(Object obj) { if (obj != null) Engine.destroyQueue.Add(obj); }

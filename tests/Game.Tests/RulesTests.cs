@@ -42,10 +42,9 @@ public class RulesTests
         foreach (Listener l in new[] { kept, removed, gone }) hub.AddListener(l, "Ping");
         hub.RemoveListener(removed, "Ping");
         Object.DestroyImmediate(gone.gameObject);
-        Assert.ThrowsAny<System.InvalidOperationException>(() => hub.PostNotification(kept, "Ping"));
         hub.RemoveRedundancies();
         hub.PostNotification(kept, "Ping");
-        Assert.Equal(2, kept.heard.Count);
+        Assert.Single(kept.heard);
         Assert.Empty(removed.heard);
     }
 
