@@ -45,18 +45,9 @@ public class Player
         if (words.Length == 0) return true;
         switch (words[0])
         {
-            case "click":
-                if (words.Length == 2 && PointAt(words[1]))
-                {
-                    Engine.Press();
-                    Engine.Frame();
-                    Engine.Release();
-                    Engine.Frame();
-                    Wait(1f);
-                }
-                break;
+            case "click": // a drag that stays on its one object
             case "drag":
-                if (words.Length < 2 || !PointAt(words[1])) break;
+                if (words.Length < 2 || (words[0] == "click" && words.Length > 2) || !PointAt(words[1])) break;
                 Engine.Press();
                 Engine.Frame();
                 for (int i = 2; i < words.Length && PointAt(words[i]); i++) Engine.Frame();
