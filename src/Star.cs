@@ -121,6 +121,7 @@ public class Star : MonoBehaviour {
 			// отключаем подсветку
 			foreach(Tile item in board.tiles.FindAll(item => item.playerUsedAStarOnThis == true)) {
 				item.playerUsedAStarOnThis = false;
+				item.GetComponentInChildren<TextMesh>().text = item.letter;
 				item.RemoveExtraTile();
 			}
 

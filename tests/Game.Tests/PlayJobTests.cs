@@ -13,6 +13,8 @@ public class PlayJobTests
         {
             session.Do("drag star_ score");
             Assert.Null(Session.Find("alphabetEN(Clone)"));
+            Assert.Contains("Board/tile_1_0/letter: d", session.Do("drag star_ tile_1_0 plus_", "show"));
+            Assert.Null(Session.Find("alphabetEN(Clone)"));
             string screen = session.Do("drag star_ tile_0_0", "show");
             Assert.Contains("alphabetEN(Clone)/tile_from/letter: c", screen);
             Assert.DoesNotContain("Board/tile_", screen);
