@@ -305,6 +305,7 @@ public class Board : MonoBehaviour {
 						break;
 					default: //troubles mode (stop when board is empty)
 						occluder.enabled = false;
+						SaveBoardState(0, GameManager.instance.gameLanguage);
 						break;
 				}
 			}	
@@ -538,6 +539,7 @@ public class Board : MonoBehaviour {
 			Debug.Log("start shifting row: " + rowsRemoved[rowsRemoved.Count-1]);
 		} else {
 			occluder.enabled = false;
+			if (GameManager.instance.gameType == 0 && !GameManager.instance.gameOver) SaveBoardState(0, GameManager.instance.gameLanguage);
 		}
 	}
 
@@ -569,6 +571,7 @@ public class Board : MonoBehaviour {
 				}
 				
 				if (GameManager.instance.gameType == 2 && !GameManager.instance.gameOver) TopUp();
+				if (GameManager.instance.gameType == 0) SaveBoardState(0, GameManager.instance.gameLanguage);
 			}
 		}
 	}

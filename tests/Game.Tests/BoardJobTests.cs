@@ -26,6 +26,7 @@ public class BoardJobTests
             string screen = session.Do("drag tile_0_0 tile_0_1 tile_0_2", "wait 2", "show");
             Assert.Contains("menu_gameOver/tip_score_num: 14", screen);
             Assert.Equal(0, TilesOnScreen(screen));
+            Assert.Equal("_", PlayerPrefs.GetString("savedBoard01"));
         }
     }
 
@@ -119,6 +120,7 @@ public class BoardJobTests
             Assert.Contains("stars_tip_num: 2", screen);
             Assert.Equal(582, GameManager.instance.board.score);
             screen = session.Do("wait 4", "show");
+            Assert.Contains("garden-92", PlayerPrefs.GetString("savedBoardWordsUsed01"));
             Assert.Contains("score: 582", screen);
             Assert.Contains("pluses_tip_num: 2", screen);
             screen = session.Do("drag tile_1_0 tile_1_1 tile_1_2", "show");
@@ -144,6 +146,7 @@ public class BoardJobTests
             Assert.Equal(4, TilesOnScreen(screen));
             Assert.True(GameManager.instance.board.ShiftCoordinates(1, 0) == (Vector2)Session.Tile(1, 0).transform.position);
             Assert.Contains(Session.Tile(0, 0), Session.Tile(1, 0).neighbors);
+            Assert.Contains("go-", PlayerPrefs.GetString("savedBoardWordsUsed01"));
         }
     }
 }

@@ -61,15 +61,15 @@ public class PlayJobTests
     public void AGameIsSavedPerModeAndLanguageAndResumed()
     {
         string russian = Session.Str("savedBoard00", Session.Board("5=0=0=", "кот"));
-        using (Session session = new Session(Session.Int("introsEnabled", 0), Session.Str("savedBoard01", Session.Board("0=1=1=", "catx", "go")),
+        using (Session session = new Session(Session.Int("introsEnabled", 0), Session.Str("savedBoard01", Session.Board("0=1=1=", "catx", "dgo")),
                                               Session.Str("savedBoardWordsUsed01", ""), russian))
         {
-            session.Do("click btn_newGame", "click btn_simple", "wait 3", "drag tile_0_0 tile_0_1 tile_0_2", "wait 3", "drag plus_ tile_1_0", "wait 1");
+            session.Do("click btn_newGame", "click btn_simple", "wait 3", "drag tile_0_0 tile_0_1 tile_0_2", "wait 3", "drag tile_1_1 tile_1_2", "wait 3", "drag plus_ tile_1_0", "wait 1");
             session.Restart();
             string screen = session.Do("click btn_newGame", "click btn_simple", "wait 3", "show");
             Assert.Contains("Board/tile_0_0/letter: x", screen);
-            Assert.Contains("Board/tile_1_1/letter: o", screen);
-            Assert.Contains("score: 14", screen);
+            Assert.Contains("Board/tile_1_0/letter: d", screen);
+            Assert.Contains("score: 23", screen);
             Assert.Contains("stars_tip_num: 1", screen);
             Assert.Contains("pluses_tip_num: 1", screen);
             Assert.Equal(14, GameManager.instance.board.wordUsed["cat"]);
