@@ -214,11 +214,11 @@ public class GameManager : MonoBehaviour
             hud.transform.GetChild(0).transform.position = new Vector3(0, -screenDimensionInUnits.y / 2 + 12.5f, 20);
 
 
+            maxScore = 0;
+            maxScoreWord = string.Empty;
             if (PlayerPrefs.GetString("savedBoard" + gameType + string.Empty + gameLanguage, "_") == "_") //если старой доски нет
             {
                 board.wordUsed.Clear();
-                maxScore = 0;
-                maxScoreWord = string.Empty;
                 levelTimeleft = 302;
             }
 

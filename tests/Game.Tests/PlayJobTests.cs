@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -114,9 +115,9 @@ public class PlayJobTests
     [Fact]
     public void GameOverShowsTheScoreBestWordsTweetAndPlaysAgain()
     {
-        using (Session session = Session.Play(0, Session.Board("10=1=1=", "cat", "dog", "sun"), "sea-9;"))
+        using (Session session = new Session(Session.Saved(0, Session.Board("10=1=1=", "cat", "dog", "sun"), "sea-9;").Concat(Session.Saved(1, Session.Board("9=1=1=", "ton"), "sea-9;")).ToArray()))
         {
-            string screen = session.Do("drag tile_1_0 tile_1_1 tile_1_2", "wait 2", "click hex_corner_1_done", "click btn_finish_yes_quit", "wait 1", "show");
+            string screen = session.Do("click btn_newGame", "click btn_simple", "wait 3", "drag tile_1_0 tile_1_1 tile_1_2", "wait 2", "click hex_corner_1_done", "click btn_finish_yes_quit", "wait 1", "show");
             Assert.Contains("menu_gameOver/bestWord: dog, 19", screen);
             Assert.Contains("menu_gameOver/tip_score_num: 29", screen);
             Assert.Equal(29, PlayerPrefs.GetInt("Record10"));
@@ -129,12 +130,14 @@ public class PlayJobTests
             Assert.Equal("open URL http://en.wiktionary.org/wiki/dog\n", session.Do("click btn_bestWord_0", "click btn_bestWord_2"));
             Assert.Contains("menu_gameOver/btn_tweetBest", session.Do("click btn_backWords_quit", "show"));
             Assert.StartsWith("open URL http://twitter.com/intent/tweet?text=I+scored+19+points+with+word+%22DOG%22+in+", session.Do("click btn_tweetBest"));
+            screen = session.Do("click btn_quit", "wait 1", "click btn_newGame", "click btn_puzzle", "wait 3", "click hex_corner_1_done", "click btn_finish_yes_quit", "wait 1", "show");
+            Assert.Contains("menu_gameOver/bestWord: sea, 9", screen);
             session.Do("click btn_playAgain", "wait 3");
-            Assert.Equal(108, GameManager.instance.board.tiles.Count);
+            Assert.Equal(45, GameManager.instance.board.tiles.Count);
             Assert.Contains("score: 0", session.Show());
             screen = session.Do("click hex_corner_1_done", "click btn_finish_yes_quit", "wait 1", "click btn_quit", "wait 1", "show");
             Assert.Contains("menu_main(Clone)/btn_newGame", screen);
-            Assert.Equal(29, PlayerPrefs.GetInt("Record10"));
+            Assert.Equal(9, PlayerPrefs.GetInt("Record11"));
         }
     }
 
