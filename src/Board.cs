@@ -336,6 +336,7 @@ public class Board : MonoBehaviour {
 		if (wordOnScreen.text.Length > 0)
 			wordOnScreen.text = wordOnScreen.text.Remove(wordOnScreen.text.Length-1);
 		if (constructingWord) WordExists();
+		else wordOnScreenPoints.text = "";
 		
 		DrawLine();
 	}

@@ -97,7 +97,7 @@ public class BoardJobTests
             Assert.NotEqual(blink.g, Session.Tile(0, 2).renderer.material.color.g);
             Assert.Contains("wordOnScreen: ca", session.Do("click tile_0_1", "show"));
             Assert.Equal(2, GameManager.instance.board.word.Count);
-            Assert.DoesNotContain("wordOnScreen", session.Do("click tile_3_2", "show"));
+            Assert.DoesNotContain("wordOnScreen", session.Do("click tile_0_2", "click tile_3_2", "show"));
             Assert.Empty(GameManager.instance.board.word);
             Assert.Equal("", Lines());
             screen = session.Do("click tile_2_0", "click tile_2_1", "click tile_2_2", "show");
@@ -113,7 +113,7 @@ public class BoardJobTests
     [Fact]
     public void ANewWordScoresAndFliesOffAUsedWordOrNonWordStays()
     {
-        using (Session session = Session.Play(0, Session.Board("490=1=1=", "garden", "cat", "dog"), "cat-14;"))
+        using (Session session = Session.Play(0, Session.Board("490=1=1=", "garden", "cat", "dog"), "dog-19;"))
         {
             string screen = session.Do("drag tile_0_0 tile_0_1 tile_0_2 tile_0_3 tile_0_4 tile_0_5", "show");
             Assert.Contains("tip_positive(Clone): garden +92", screen);
@@ -123,8 +123,9 @@ public class BoardJobTests
             Assert.Contains("garden-92", PlayerPrefs.GetString("savedBoardWordsUsed01"));
             Assert.Contains("score: 582", screen);
             Assert.Contains("pluses_tip_num: 2", screen);
-            screen = session.Do("drag tile_1_0 tile_1_1 tile_1_2", "show");
+            screen = session.Do("drag tile_2_0 tile_2_1 tile_2_2", "show");
             Assert.Contains("tip_alreadyused: already used", screen);
+            Assert.DoesNotContain("wordOnScreenPoints", screen);
             Assert.Equal(6, TilesOnScreen(screen));
             screen = session.Do("drag tile_2_1 tile_2_2", "show");
             Assert.Equal(6, TilesOnScreen(screen));
