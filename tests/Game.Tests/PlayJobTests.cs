@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -115,9 +114,9 @@ public class PlayJobTests
     [Fact]
     public void GameOverShowsTheScoreBestWordsTweetAndPlaysAgain()
     {
-        using (Session session = new Session(Session.Saved(0, Session.Board("10=1=1=", "cat", "dog", "sun"), "sea-9;").Concat(Session.Saved(1, Session.Board("9=1=1=", "ton"), "sea-9;")).ToArray()))
+        using (Session session = Session.Play(0, Session.Board("10=1=1=", "cat", "dog", "sun"), "sea-9;", Session.Saved(1, Session.Board("9=1=1=", "ton"), "sea-9;")))
         {
-            string screen = session.Do("click btn_newGame", "click btn_simple", "wait 3", "drag tile_1_0 tile_1_1 tile_1_2", "wait 2", "click hex_corner_1_done", "click btn_finish_yes_quit", "wait 1", "show");
+            string screen = session.Do("drag tile_1_0 tile_1_1 tile_1_2", "wait 2", "click hex_corner_1_done", "click btn_finish_yes_quit", "wait 1", "show");
             Assert.Contains("menu_gameOver/bestWord: dog, 19", screen);
             Assert.Contains("menu_gameOver/tip_score_num: 29", screen);
             Assert.Equal(29, PlayerPrefs.GetInt("Record10"));

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -92,10 +93,10 @@ sealed class Session : IDisposable
         return board + counts;
     }
 
-    /// <summary>Resumes a saved game of that mode from the main menu and lets its tiles land.</summary>
-    public static Session Play(int mode, string board, string words = "")
+    /// <summary>Resumes a saved game of that mode from the main menu and lets its tiles land; other prefs may be given.</summary>
+    public static Session Play(int mode, string board, string words = "", params string[] prefs)
     {
-        Session session = new Session(Saved(mode, board, words));
+        Session session = new Session(Saved(mode, board, words).Concat(prefs).ToArray());
         session.Do("click btn_newGame", "click " + new[] { "btn_simple", "btn_puzzle", "btn_survival" }[mode], "wait 3");
         return session;
     }
