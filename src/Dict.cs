@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Persistent singleton holding both languages' word lists and letter tables. LoadDatabase picks
@@ -63,9 +64,9 @@ public class Dict: MonoBehaviour {
 		// before a number float.Parse accepts.
 		List<string> letters = new List<string>(lettersRU.text.Split('\n'));
 				foreach(string stringLetter in letters) {
-					if(float.Parse(stringLetter.Remove(0,2)) < min)
+					if(float.Parse(stringLetter.Remove(0,2), CultureInfo.InvariantCulture) < min)
 					rareLettersRU.Add(stringLetter.Remove(1)[0]);
-					if(float.Parse(stringLetter.Remove(0,2)) < max && float.Parse(stringLetter.Remove(0,2)) > min)
+					if(float.Parse(stringLetter.Remove(0,2), CultureInfo.InvariantCulture) < max && float.Parse(stringLetter.Remove(0,2), CultureInfo.InvariantCulture) > min)
 						semirareLettersRU.Add(stringLetter.Remove(1)[0]);
 				}
 		
@@ -76,9 +77,9 @@ public class Dict: MonoBehaviour {
 		semirareLettersEN = new List<char>();
 		List<string> letters2 = new List<string>(lettersEN.text.Split('\n'));
 				foreach(string stringLetter in letters2) {
-					if(float.Parse(stringLetter.Remove(0,2)) < min)
+					if(float.Parse(stringLetter.Remove(0,2), CultureInfo.InvariantCulture) < min)
 						rareLettersEN.Add(stringLetter.Remove(1)[0]);
-					if(float.Parse(stringLetter.Remove(0,2)) < max && float.Parse(stringLetter.Remove(0,2)) > min)
+					if(float.Parse(stringLetter.Remove(0,2), CultureInfo.InvariantCulture) < max && float.Parse(stringLetter.Remove(0,2), CultureInfo.InvariantCulture) > min)
 						semirareLettersEN.Add(stringLetter.Remove(1)[0]);
 				}
 		}
@@ -133,7 +134,7 @@ public class Dict: MonoBehaviour {
 					for(int j = 0; j<7; j++) {
 						occur += letters.text[i+j+1];
 					}
-					progress+= float.Parse(occur);
+					progress+= float.Parse(occur, CultureInfo.InvariantCulture);
 					letterOccur.Add(letter,progress);
 				}
 				letter = string.Empty;

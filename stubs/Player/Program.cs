@@ -14,9 +14,6 @@ public class Player
     public Player(string playerPrefsFile, TextWriter output)
     {
         this.output = output;
-        // Numbers in the data and saves are read with '.' whatever the machine's culture; the UI
-        // culture still gives Application.systemLanguage.
-        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Console.SetOut(output);
         Scenes.Register();
         Engine.Reset(playerPrefsFile);

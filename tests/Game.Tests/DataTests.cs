@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -9,17 +10,24 @@ public class DataTests
     [InlineData(1, 'q', 'c', 'e', 26)]
     public void EachLanguageLoadsItsLettersAndAlwaysDrawsOne(int language, char rare, char semirare, char common, int letters)
     {
-        using (Session session = new Session(Session.Int("gameLanguage", language), Session.Int("introsEnabled", 0)))
+        // A phone whose numbers take a decimal comma.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("ru-RU");
+        try
         {
-            session.Do("click btn_newGame", "click btn_simple", "wait 3");
-            Dict dict = Dict.instance;
-            Assert.Contains(rare, dict.rareLetters);
-            Assert.Contains(semirare, dict.semirareLetters);
-            Assert.DoesNotContain(common, dict.rareLetters.Concat(dict.semirareLetters));
-            Assert.Equal(letters, dict.letterOccur.Count);
-            Assert.True(dict.letterOccur.Values.Max() >= 1f);
-            Assert.Equal(108, GameManager.instance.board.tiles.Count(t => dict.letterOccur.ContainsKey(t.letter)));
+            using (Session session = new Session(Session.Int("gameLanguage", language), Session.Int("introsEnabled", 0)))
+            {
+                session.Do("click btn_newGame", "click btn_simple", "wait 3");
+                Dict dict = Dict.instance;
+                Assert.Contains(rare, dict.rareLetters);
+                Assert.Contains(semirare, dict.semirareLetters);
+                Assert.DoesNotContain(common, dict.rareLetters.Concat(dict.semirareLetters));
+                Assert.Equal(letters, dict.letterOccur.Count);
+                Assert.True(dict.letterOccur.Values.Max() >= 1f);
+                Assert.Equal(108, GameManager.instance.board.tiles.Count(t => dict.letterOccur.ContainsKey(t.letter)));
+            }
         }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 
     [Fact]
