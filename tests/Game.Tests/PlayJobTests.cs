@@ -61,7 +61,7 @@ public class PlayJobTests
     public void AGameIsSavedPerModeAndLanguageAndResumed()
     {
         string russian = Session.Str("savedBoard00", Session.Board("5=0=0=", "кот"));
-        using (Session session = new Session(Session.Int("introsEnabled", 0), Session.Str("savedBoard01", Session.Board("0=1=1=", "catx", "dgo")),
+        using (Session session = new Session(Session.Int("gameLanguage", 1), Session.Int("introsEnabled", 0), Session.Str("savedBoard01", Session.Board("0=1=1=", "catx", "dgo")),
                                               Session.Str("savedBoardWordsUsed01", ""), russian))
         {
             session.Do("click btn_newGame", "click btn_simple", "wait 3", "drag tile_0_0 tile_0_1 tile_0_2", "wait 3", "drag tile_1_1 tile_1_2", "wait 3", "drag plus_ tile_1_0", "wait 1");
