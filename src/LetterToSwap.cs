@@ -22,6 +22,11 @@ public class LetterToSwap : MonoBehaviour {
             tileToSwap.rareLetter = true;
 			tileToSwap.renderer.material.color = tileToSwap.colRareLett.ToColor();
         }
+        else
+        {
+            tileToSwap.rareLetter = false;
+            tileToSwap.renderer.material.color = tileToSwap.colDeselect.ToColor();
+        }
         NotificationManager.instance.PostNotification(this, "StarUsed");
         Destroy(transform.parent.gameObject);
 
