@@ -506,8 +506,13 @@ public class GameManager : MonoBehaviour
                 gameGUILabelsRU.Add(temp.Split('=')[0], temp.Split('=')[1]);
                 temp = string.Empty;
             }
+            else if (temp == "\n")
+            {
+                temp = string.Empty;
+            }
         }
 
+        temp = string.Empty;
         for (int i = 0; i < textEN.text.Length; i++)
         {
             temp = temp + textEN.text[i];
@@ -515,6 +520,10 @@ public class GameManager : MonoBehaviour
             if (textEN.text[i] == '\n' && temp != "\n")
             {
                 gameGUILabelsEN.Add(temp.Split('=')[0], temp.Split('=')[1]);
+                temp = string.Empty;
+            }
+            else if (temp == "\n")
+            {
                 temp = string.Empty;
             }
         }

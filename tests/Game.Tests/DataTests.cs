@@ -1,4 +1,6 @@
+using System;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -33,11 +35,18 @@ public class DataTests
     [Fact]
     public void BothLabelTablesHoldTheSameKeys()
     {
-        using (Session session = new Session())
+        // A blank line in a label file is skipped.
+        string file = Path.Combine(AppContext.BaseDirectory, "Resources", "GUI", "GUItextEN.txt"), text = File.ReadAllText(file);
+        File.WriteAllText(file, "\n" + text);
+        try
         {
-            GameManager game = GameManager.instance;
-            Assert.Equal(game.gameGUILabelsEN.Keys.OrderBy(k => k), game.gameGUILabelsRU.Keys.OrderBy(k => k));
-            Assert.Equal("вместо\n", game.gameGUILabelsRU["tip_istead"]);
+            using (Session session = new Session())
+            {
+                GameManager game = GameManager.instance;
+                Assert.Equal(game.gameGUILabelsEN.Keys.OrderBy(k => k), game.gameGUILabelsRU.Keys.OrderBy(k => k));
+                Assert.Equal("вместо\n", game.gameGUILabelsRU["tip_istead"]);
+            }
         }
+        finally { File.WriteAllText(file, text); }
     }
 }
