@@ -26,9 +26,3 @@ namespace UnityEngine
         public static void ReportScore(long score, string board, Action<bool> callback) { Active.ReportScore(score, board, callback); }
     }
 }
-
-namespace UnityEditor
-{
-    /// <summary>Stand-in for the editor's namespace, so that "using UnityEditor;" compiles.</summary>
-    public static class EditorApplication { }
-}
