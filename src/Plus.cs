@@ -8,6 +8,7 @@ using System.Collections;
 public class Plus : MonoBehaviour {
 
 	private Vector3 oldPos;
+	private Vector3 fullScale;
 	private Board board;
 	private TextMesh plusCount;
 	private GameObject alphabet;
@@ -23,6 +24,7 @@ public class Plus : MonoBehaviour {
 	void Start () {
 
 		oldPos = transform.position;
+		fullScale = transform.localScale;
 		hitObj = new RaycastHit();
 		board = GameObject.Find("Board").GetComponent<Board>();
 		plusCount = GameObject.Find("pluses_tip_num").GetComponent<TextMesh>();
@@ -65,6 +67,8 @@ public class Plus : MonoBehaviour {
 			playerDragsAPlus = true;
 			// прерываем анимацию (возвращение на место)
 			StopAllCoroutines();
+			// A pulse from AddBomb cut short here would leave the token shrunk.
+			transform.localScale = fullScale;
 			// меняем подсказку на кнопке бонуса
 			board.tip_hint.name = "tip_hint_plus";
 			board.tip_hint.text = board.tip_hint.gameObject.GetComponent<TipHint>().SetLabel();

@@ -8,6 +8,7 @@ using System.Collections;
 public class Star : MonoBehaviour {
 
 	private Vector3 oldPos;
+	private Vector3 fullScale;
 	private Board board;
 	private TextMesh starCount;
 	private GameObject alphabet;
@@ -21,6 +22,7 @@ public class Star : MonoBehaviour {
 
 	void Start () {
 		oldPos = transform.position;
+		fullScale = transform.localScale;
 		hitObj = new RaycastHit();
 		board = GameObject.Find("Board").GetComponent<Board>();
 		starCount = GameObject.Find("stars_tip_num").GetComponent<TextMesh>();
@@ -85,6 +87,8 @@ public class Star : MonoBehaviour {
 			playerDragsAStar = true;
 			// прерываем анимацию (возвращение на место)
 			StopAllCoroutines();
+			// A pulse from AddStar cut short here would leave the token shrunk.
+			transform.localScale = fullScale;
 
 			// меняем подсказку на кнопке бонуса
 			board.tip_hint.name = "tip_hint_star";
