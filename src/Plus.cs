@@ -153,7 +153,7 @@ public class Plus : MonoBehaviour {
 		plusesLeft++;
 		plusCount.text = plusesLeft + string.Empty;
 
-		StartCoroutine(PlusAddeAnimation());
+		StartCoroutine(PlusAddedAnimation());
 		GetComponent<Renderer>().material.color = new HSBColor(0.33f, 1f, 1f, .5f).ToColor();
 	}
 
@@ -163,7 +163,7 @@ public class Plus : MonoBehaviour {
 	/// For example, a start of 30 turns around below 20. The last line snaps back to the exact
 	/// start scale.
 	/// </summary>
-	public IEnumerator PlusAddeAnimation () {
+	public IEnumerator PlusAddedAnimation () {
 		Vector3 startScale = transform.localScale;
 		float timing = 100f * Time.deltaTime;
 		transform.localScale -= new Vector3(1f, 1f, 0f);

@@ -179,11 +179,11 @@ public class Star : MonoBehaviour {
 		starsLeft++;
 		starCount.text = starsLeft + string.Empty;
 
-		StartCoroutine(StarAddeAnimation());
+		StartCoroutine(StarAddedAnimation());
 		GetComponent<Renderer>().material.color = new HSBColor(0.33f, 1f, 1f, .5f).ToColor();
 	}
 
-	public IEnumerator StarAddeAnimation () {
+	public IEnumerator StarAddedAnimation () {
 		Vector3 startScale = transform.localScale;
 		float timing = 100f * Time.deltaTime;
 		transform.localScale -= new Vector3(1f, 1f, 0f);
