@@ -15,7 +15,7 @@ public class TouchLogic : MonoBehaviour
 	private Ray ray;
 	private RaycastHit rayHitInfo;
 	private int GUIlayerMask = (1 << 8); // 256
-	private bool hitCOllision;
+	private bool hitCollision;
 	
 	void Update()
 	{
@@ -24,20 +24,20 @@ public class TouchLogic : MonoBehaviour
 			touchTotal = Input.touchCount;
 			for (int t = 0; t < touchTotal; t++)
 			{
-				hitCOllision = Physics.Raycast(Camera.main.ScreenPointToRay(Input.GetTouch(t).position), out rayHitInfo, 3000, GUIlayerMask);
+				hitCollision = Physics.Raycast(Camera.main.ScreenPointToRay(Input.GetTouch(t).position), out rayHitInfo, 3000, GUIlayerMask);
 				
 				currTouch = t;
 				
 				if (Input.GetTouch(t).phase == TouchPhase.Began)
 				{
-					if(hitCOllision)
+					if(hitCollision)
 						rayHitInfo.transform.SendMessage("TouchColisionBegan", SendMessageOptions.DontRequireReceiver);
 					else
 						SendMessage("TouchBegan", SendMessageOptions.DontRequireReceiver);
 				}
 				if (Input.GetTouch(t).phase == TouchPhase.Moved)
 				{
-					if(hitCOllision)
+					if(hitCollision)
 						rayHitInfo.transform.SendMessage("TouchColisionMoved", SendMessageOptions.DontRequireReceiver);
 					else
 						SendMessage("TouchMoved", SendMessageOptions.DontRequireReceiver);
@@ -50,7 +50,7 @@ public class TouchLogic : MonoBehaviour
 				}
 				if (Input.GetTouch(t).phase == TouchPhase.Ended)
 				{
-					if(hitCOllision)
+					if(hitCollision)
 						rayHitInfo.transform.SendMessage("TouchCollisionEnded", SendMessageOptions.DontRequireReceiver);
 					else
 						SendMessage("TouchEnded", SendMessageOptions.DontRequireReceiver);
