@@ -18,7 +18,7 @@ public class Board : MonoBehaviour {
 	public List<Tile> neighbTilesExtraRemove = new List<Tile>();
 	public List<Tile> tilesNeededToFall = new List<Tile>();
 	public List<Tile> tilesNeededToShift = new List<Tile>();
-	public int tilesNeeedToTopUp;
+	public int tilesNeededToTopUp;
 	public int visuallyKickedTilesCount = 1;
 	public Dictionary<string, int> wordUsed = new Dictionary<string, int>();
 	public List<float> rowsRemoved = new List<float>();
@@ -44,7 +44,7 @@ public class Board : MonoBehaviour {
 	public bool addingOneRow;
 	public bool toppingUp;
 
-	private int addingoNewRowTiles;
+	private int addingNewRowTiles;
 	private int tilesLoaded;
 	
 	void Start () {
@@ -199,8 +199,8 @@ public class Board : MonoBehaviour {
 								// TopUp tiles land through this branch, and each landing counts
 								// one down. When the count reaches zero, neighbours are relinked
 								// and input is unlocked again.
-								tilesNeeedToTopUp--;
-								if (tilesNeeedToTopUp <= 0) {
+								tilesNeededToTopUp--;
+								if (tilesNeededToTopUp <= 0) {
 									foreach (Tile tile in tiles) {
 										tile.SetNeighbors();
 									}
@@ -241,8 +241,8 @@ public class Board : MonoBehaviour {
 
 		// Counts down the rows raised by MoveOneRowUp. The count reaching exactly zero ends the
 		// rise and saves mode 1.
-		addingoNewRowTiles--;
-		if (addingoNewRowTiles == 0) {
+		addingNewRowTiles--;
+		if (addingNewRowTiles == 0) {
 			addingOneRow = false;
 			occluder.enabled = false;
 			SaveBoardState(1, GameManager.instance.gameLanguage);
@@ -258,7 +258,7 @@ public class Board : MonoBehaviour {
 		if (Sender.GetComponent<Tile>().coords.y >= 9) {
 			if (!colWarning[(int)Sender.GetComponent<Tile>().coords.x]) {
 				colWarning[(int)Sender.GetComponent<Tile>().coords.x] = true;
-				SetColunmWarning((int)Sender.GetComponent<Tile>().coords.x);			
+				SetColumnWarning((int)Sender.GetComponent<Tile>().coords.x);			
 			}
 			if (Sender.GetComponent<Tile>().coords.y > 11) {
 				StartCoroutine(GameManager.instance.ShowGameOverScreen());
@@ -597,18 +597,18 @@ public class Board : MonoBehaviour {
 
 
 	int ScoresForWord(int rareLetCount, int semiRareLetCount) {
-		int scorForWord = 0;
+		int scoreForWord = 0;
 		// Base score is the length squared times one more than the number of rare letters, plus
 		// bonuses for semi-rare letters and for extra tiles. Words of 5 letters or more are then
 		// multiplied by length-4. Example: a 6-letter word with no bonus letters scores 36×2 = 72.
-		scorForWord = (int)(Mathf.Pow(word.Count, 2) * (rareLetCount+1) + semiRareLetCount*5 +
+		scoreForWord = (int)(Mathf.Pow(word.Count, 2) * (rareLetCount+1) + semiRareLetCount*5 +
 		              (neighbTilesExtraRemove.Count*2) +  
 		              (neighbTilesExtraRemove.FindAll(item => item.semirareLetter == true).Count*3) + 
 		              (neighbTilesExtraRemove.FindAll(item => item.rareLetter == true).Count*7));
 		if (word.Count > 4)
-			scorForWord *= Mathf.Abs(word.Count-5)+1;
+			scoreForWord *= Mathf.Abs(word.Count-5)+1;
 
-		return scorForWord;
+		return scoreForWord;
 	}
 
 
@@ -639,10 +639,10 @@ public class Board : MonoBehaviour {
 		toppingUp = true;
 
 		tileObj = Resources.Load("Prefabs/tile_", typeof(GameObject)) as GameObject;
-		tilesNeeedToTopUp = 0;
+		tilesNeededToTopUp = 0;
 		foreach (int col in tilesToTopUp.Keys) {
 			for(int i = tilesToTopUp[col]; i > 0; i--) {
-				tilesNeeedToTopUp++;
+				tilesNeededToTopUp++;
 
 				// The new tiles of a column take its top empty rows, e.g. 2 missing tiles on a
 				// 12-row board go to rows 10 and 11. They spawn 7 rows higher and fall in.
@@ -666,7 +666,7 @@ public class Board : MonoBehaviour {
 		addingOneRow = true;
 		// Counts only the tiles that already exist. The new row also reports UnFell, so the
 		// counter goes below zero.
-		addingoNewRowTiles = tiles.Count;
+		addingNewRowTiles = tiles.Count;
 		foreach (Tile tile in tiles) {
 			tile.coords.y = tile.coords.y+1;
 			tile.name = "tile_"+tile.coords.x+"_"+tile.coords.y;
@@ -795,7 +795,7 @@ public class Board : MonoBehaviour {
 	}
 
 	//creating red rect top warning
-	public void SetColunmWarning(int col) {
+	public void SetColumnWarning(int col) {
 		string wTileName = "warning_col_" + col;
 		
 		// Needs a prefab for each column, named "warning_col_0" up to "warning_col_8".
