@@ -21,7 +21,7 @@ public class Board : MonoBehaviour {
 	public int tilesNeededToTopUp;
 	public int visuallyKickedTilesCount = 1;
 	public Dictionary<string, int> wordUsed = new Dictionary<string, int>();
-	public List<float> rowsRemoved = new List<float>();
+	public List<float> columnsRemoved = new List<float>();
 	public Dictionary<int, int> tilesToTopUp = new Dictionary<int, int>();
 
 	/// <summary>
@@ -103,9 +103,9 @@ public class Board : MonoBehaviour {
 	//calculating the x and y for every tile
 	public Vector2 ShiftCoordinates(float x, float y) {
 		float tileEdge = 90f;
-		float redactedEdge = Mathf.Sqrt(3f)/2f*tileEdge;
-		y = y*redactedEdge;
-		float shiftDown = x%2 == 0 ? 0 : redactedEdge/2f;
+		float tileHeight = Mathf.Sqrt(3f)/2f*tileEdge;
+		y = y*tileHeight;
+		float shiftDown = x%2 == 0 ? 0 : tileHeight/2f;
 		
 		return new Vector3(x*(tileEdge*0.75f), y-shiftDown, 0)-new Vector3(270,420,0);
 	}
@@ -182,7 +182,7 @@ public class Board : MonoBehaviour {
 			if (tilesNeededToFall.Count == 0) { // after first fall until last tile falls
 				if(FoundTilesNeededToFall()) {
 					Downfall();
-				} else if (rowsRemoved.Count > 0) {
+				} else if (columnsRemoved.Count > 0) {
 					ShiftAside();
 				} else {
 					switch (GameManager.instance.gameType) {
@@ -280,8 +280,8 @@ public class Board : MonoBehaviour {
 
 		// A column left with no tiles is queued for the sideways shift.
 		if (!tiles.Exists(item => item.coords.x == Sender.GetComponent<Tile>().coords.x)) {
-			rowsRemoved.Add(Sender.GetComponent<Tile>().coords.x);
-			Debug.Log("rows removed = " + rowsRemoved.Count);
+			columnsRemoved.Add(Sender.GetComponent<Tile>().coords.x);
+			Debug.Log("columns removed = " + columnsRemoved.Count);
 		}
 
 
@@ -291,7 +291,7 @@ public class Board : MonoBehaviour {
             && neighbTilesExtraRemove.Count == 0) {
 			if(FoundTilesNeededToFall()) {
 				Downfall();
-			} else if (rowsRemoved.Count > 0) {
+			} else if (columnsRemoved.Count > 0) {
 				ShiftAside();
 			} else {
 				switch (GameManager.instance.gameType) {
@@ -476,27 +476,27 @@ public class Board : MonoBehaviour {
 		tip_hint.text = "";
 	}
 
-	// finding rows removed to start shift
+	// finding columns removed to start shift
 	bool FoundTilesNeededToShift() {
-		rowsRemoved.Sort();
+		columnsRemoved.Sort();
 		// Works from the highest removed column down. Entries whose removal leaves no tiles on one
 		// side need no shift and are dropped.
-		float rowRemoved = rowsRemoved[rowsRemoved.Count-1];
-		float rowToShift = 0.0f;
-		List<Tile> tilesToShift = tiles.FindAll(item => item.coords.x >= rowRemoved);
-		List<Tile> outPutTiles = tiles.FindAll(item => item.coords.x < rowRemoved);
+		float columnRemoved = columnsRemoved[columnsRemoved.Count-1];
+		float columnToShift = 0.0f;
+		List<Tile> tilesToShift = tiles.FindAll(item => item.coords.x >= columnRemoved);
+		List<Tile> outPutTiles = tiles.FindAll(item => item.coords.x < columnRemoved);
 
 
-		Debug.Log("income row removed: " + rowRemoved);
+		Debug.Log("income column removed: " + columnRemoved);
 		while (outPutTiles.Count == 0 || tilesToShift.Count == 0) {
-			rowsRemoved.Remove(rowRemoved);
-			Debug.Log("rows removed = " + rowsRemoved.Count);
-			if (rowsRemoved.Count > 0) {
-				rowRemoved = rowsRemoved[rowsRemoved.Count-1];
-				tilesToShift = tiles.FindAll(item => item.coords.x >= rowRemoved);
-				outPutTiles = tiles.FindAll(item => item.coords.x < rowRemoved);
-			} else { // if the outermost row removed
-				Debug.Log("outermost row removed");
+			columnsRemoved.Remove(columnRemoved);
+			Debug.Log("columns removed = " + columnsRemoved.Count);
+			if (columnsRemoved.Count > 0) {
+				columnRemoved = columnsRemoved[columnsRemoved.Count-1];
+				tilesToShift = tiles.FindAll(item => item.coords.x >= columnRemoved);
+				outPutTiles = tiles.FindAll(item => item.coords.x < columnRemoved);
+			} else { // if the outermost column removed
+				Debug.Log("outermost column removed");
 				
 				// In the default mode an empty board ends the game.
 				if (tiles.Count == 0 && GameManager.instance.gameType == 0 && !GameManager.instance.gameOver) {
@@ -516,17 +516,17 @@ public class Board : MonoBehaviour {
 
 		// 20 is above any column index, so the loop finds the lowest column among the tiles to
 		// shift. The column to its left becomes the stored target.
-		rowToShift = 20;
+		columnToShift = 20;
 		foreach (Tile tile in tilesToShift) {
 			if (!tilesNeededToShift.Contains(tile)) {
 				tilesNeededToShift.Add(tile);
 			}
-			if (rowToShift >= tile.coords.x){
-				rowToShift = tile.coords.x-1;
+			if (columnToShift >= tile.coords.x){
+				columnToShift = tile.coords.x-1;
 			}
 		}
-		rowsRemoved[rowsRemoved.Count-1] = rowToShift;
-		Debug.Log("row to shift: " + rowToShift);
+		columnsRemoved[columnsRemoved.Count-1] = columnToShift;
+		Debug.Log("column to shift: " + columnToShift);
 		return false;
 	}
 
@@ -537,7 +537,7 @@ public class Board : MonoBehaviour {
 			foreach (Tile tileNToShift in tilesNeededToShift.ToArray()) {
 				StartCoroutine(tileNToShift.ShiftTileAside(gameOver, 500*Random.Range(0.5f,1f)));
 			}
-			Debug.Log("start shifting row: " + rowsRemoved[rowsRemoved.Count-1]);
+			Debug.Log("start shifting column: " + columnsRemoved[columnsRemoved.Count-1]);
 		} else {
 			occluder.enabled = false;
 			if (GameManager.instance.gameType == 0 && !GameManager.instance.gameOver) SaveBoardState(0, GameManager.instance.gameLanguage);
@@ -549,14 +549,14 @@ public class Board : MonoBehaviour {
 		if (tilesNeededToShift.Count == 0) {
 			// Removes the column that was just shifted, which is the last entry, so the next
 			// ShiftAside handles the next one down.
-			rowsRemoved.Remove(rowsRemoved[rowsRemoved.Count-1]);
-			Debug.Log("last tile of a row shifted; rows left to shift: " + rowsRemoved.Count);
+			columnsRemoved.Remove(columnsRemoved[columnsRemoved.Count-1]);
+			Debug.Log("last tile of a column shifted; columns left to shift: " + columnsRemoved.Count);
 
 			// playing sound
 			GameManager.instance.sounds[0].pitch = 1.75f;
 			GameManager.instance.sounds[0].Play();
 
-			if (rowsRemoved.Count > 0) {
+			if (columnsRemoved.Count > 0) {
 				ShiftAside();
 			} else {
 				Debug.Log("last tile shifted!");
