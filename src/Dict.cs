@@ -62,8 +62,8 @@ public class Dict: MonoBehaviour {
 		semirareLettersRU = new List<char>();
 		// Split on '\n' only, so every line, including a trailing one, needs at least two chars
 		// before a number float.Parse accepts.
-		List<string> letters = new List<string>(lettersRU.text.Split('\n'));
-				foreach(string stringLetter in letters) {
+		List<string> linesRU = new List<string>(lettersRU.text.Split('\n'));
+				foreach(string stringLetter in linesRU) {
 					if(float.Parse(stringLetter.Remove(0,2), CultureInfo.InvariantCulture) < min)
 					rareLettersRU.Add(stringLetter.Remove(1)[0]);
 					if(float.Parse(stringLetter.Remove(0,2), CultureInfo.InvariantCulture) < max && float.Parse(stringLetter.Remove(0,2), CultureInfo.InvariantCulture) > min)
@@ -75,8 +75,8 @@ public class Dict: MonoBehaviour {
 		
 		rareLettersEN = new List<char>();
 		semirareLettersEN = new List<char>();
-		List<string> letters2 = new List<string>(lettersEN.text.Split('\n'));
-				foreach(string stringLetter in letters2) {
+		List<string> linesEN = new List<string>(lettersEN.text.Split('\n'));
+				foreach(string stringLetter in linesEN) {
 					if(float.Parse(stringLetter.Remove(0,2), CultureInfo.InvariantCulture) < min)
 						rareLettersEN.Add(stringLetter.Remove(1)[0]);
 					if(float.Parse(stringLetter.Remove(0,2), CultureInfo.InvariantCulture) < max && float.Parse(stringLetter.Remove(0,2), CultureInfo.InvariantCulture) > min)
