@@ -167,7 +167,7 @@ public class GameManager : MonoBehaviour
             if (InternetReachable()) { ConnectServices(); }
 
             gameType = -1;
-            GameObject menu = Instantiate(menu_main) as GameObject;
+            Instantiate(menu_main);
         }
 
         else

@@ -366,8 +366,7 @@ public bool switcher;
 					{ return item.coords == tileToSwap.coords;}
 					);
 			
-			string s = GameManager.instance.board.wordOnScreen.text;
-			char[] letters = s.ToCharArray();
+			char[] letters = GameManager.instance.board.wordOnScreen.text.ToCharArray();
 			letters[position] = star.newLetter[0];
 			GameManager.instance.board.wordOnScreen.text = new string(letters);
 			GameManager.instance.board.WordExists();
@@ -378,8 +377,8 @@ public bool switcher;
 		NotificationManager.instance.PostNotification(this, "StarUsed"); 
 		
 		// Shows the letters that were hidden while choosing.
-		foreach(Tile newOn in GameManager.instance.board.tiles) {
-			newOn.HiddenLetter(false);
+		foreach(Tile tile in GameManager.instance.board.tiles) {
+			tile.HiddenLetter(false);
 		}
 		
 		GameManager.instance.StartTimer();
@@ -394,8 +393,8 @@ public bool switcher;
 		GameManager.instance.gamePaused = false;
 		GameManager.instance.StartTimer();
 		
-		foreach(Tile newOn in GameManager.instance.board.tiles) {
-			newOn.HiddenLetter(false);
+		foreach(Tile tile in GameManager.instance.board.tiles) {
+			tile.HiddenLetter(false);
 		}
 	}
 	
