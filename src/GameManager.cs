@@ -487,8 +487,8 @@ public class GameManager : MonoBehaviour
     public void PreSetLang()
     {
         string temp = string.Empty;
-        TextAsset textRU = new TextAsset();
-        TextAsset textEN = new TextAsset();
+        TextAsset textRU;
+        TextAsset textEN;
 
         gameGUILabelsRU = new Dictionary<string, string>();
         gameGUILabelsEN = new Dictionary<string, string>();

@@ -110,6 +110,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         public string text { get; private set; }
-        public TextAsset(string text = "") { this.text = text; }
+        public TextAsset(string text) { this.text = text; }
     }
 }
