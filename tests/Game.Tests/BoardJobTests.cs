@@ -3,7 +3,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// Jobs 5-10: the three modes, building and sending words, settling.
+// The three modes, building and sending words, settling.
 public class BoardJobTests
 {
     static int TilesOnScreen(string screen) { return Regex.Matches(screen, @"^Board/tile_\d+_\d+/letter: .$", RegexOptions.Multiline).Count; }

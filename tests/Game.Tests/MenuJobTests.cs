@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Jobs 1-4 and 17-19: start, new game, navigation, options, leaderboards, full version, services.
+// Start, new game, navigation, options, leaderboards, full version, services.
 public class MenuJobTests
 {
     [Fact]

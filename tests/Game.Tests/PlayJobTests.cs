@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Jobs 11-16 and 20: star, bomb, save and resume, pause, finish early, game over, touches.
+// Star, bomb, save and resume, pause, finish early, game over, touches.
 public class PlayJobTests
 {
     [Fact]
