@@ -119,7 +119,7 @@ public class Dict: MonoBehaviour {
 		/// Must run after LoadDatabase has set letters. Stores running totals: frequencies 0.08000
 		/// then 0.01500 give 0.08 and 0.095. A letter appearing twice makes Add throw.
 		/// </summary>
-		public void	CreateLetterOccurenceDict() {
+		public void	CreateLetterOccurrenceDict() {
 			
 			string letter = string.Empty;
 			string occur = string.Empty;

@@ -174,7 +174,7 @@ public class GameManager : MonoBehaviour
         {
             starting = true;
 
-            Dict.instance.CreateLetterOccurenceDict();
+            Dict.instance.CreateLetterOccurrenceDict();
 
             PlayerPrefs.SetInt("DemoLaunchCounter", PlayerPrefs.GetInt("DemoLaunchCounter", 0) + 1);
             Debug.Log("launches: " + PlayerPrefs.GetInt("DemoLaunchCounter", 0));
