@@ -131,9 +131,9 @@ public class Plus : MonoBehaviour {
 
 		// The label is spawned 100 units toward the camera from the tile so it draws in front of
 		// it.
-		GameObject plus = Instantiate(Resources.Load("Prefabs/tip_positive", typeof(GameObject)) as GameObject, hitObj.transform.position - new Vector3(0f, 0f, 100f), Quaternion.identity) as GameObject;
-		plus.name = "tip_plusUsed";
-		plus.GetComponent<TextMesh>().text = hitObj.transform.GetComponent<Tile>().letter + " " + plus.GetComponent<Tip>().SetLabel();
+		GameObject tip = Instantiate(Resources.Load("Prefabs/tip_positive", typeof(GameObject)) as GameObject, hitObj.transform.position - new Vector3(0f, 0f, 100f), Quaternion.identity) as GameObject;
+		tip.name = "tip_plusUsed";
+		tip.GetComponent<TextMesh>().text = hitObj.transform.GetComponent<Tile>().letter + " " + tip.GetComponent<Tip>().SetLabel();
 
 		StartCoroutine(hitObj.transform.GetComponent<Tile>().JustSwapped(hitObj.transform.GetComponent<Tile>()));
 		hitObj.transform.GetComponentInChildren<TextMesh>().text = hitObj.transform.GetComponent<Tile>().letter;
@@ -146,9 +146,9 @@ public class Plus : MonoBehaviour {
 	}
 
 	public void AddBomb () {
-		GameObject plus = Instantiate(Resources.Load("Prefabs/tip_positive", typeof(GameObject)) as GameObject, new Vector3(-20f, -400f, -300f), Quaternion.identity) as GameObject;
-		plus.name = "tip_plusadded";
-		plus.GetComponent<TextMesh>().text = "+" + plus.GetComponent<Tip>().SetLabel();
+		GameObject tip = Instantiate(Resources.Load("Prefabs/tip_positive", typeof(GameObject)) as GameObject, new Vector3(-20f, -400f, -300f), Quaternion.identity) as GameObject;
+		tip.name = "tip_plusadded";
+		tip.GetComponent<TextMesh>().text = "+" + tip.GetComponent<Tip>().SetLabel();
 
 		plusesLeft++;
 		plusCount.text = plusesLeft + string.Empty;

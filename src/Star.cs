@@ -152,11 +152,11 @@ public class Star : MonoBehaviour {
 		starsLeft--;
 		starCount.text = starsLeft + string.Empty;
 
-		GameObject star = Instantiate(Resources.Load("Prefabs/tip_positive", typeof(GameObject)) as GameObject, hitObj.transform.position - new Vector3(0f, 0f, 100f), Quaternion.identity) as GameObject;
-		star.name = "tip_istead";
+		GameObject tip = Instantiate(Resources.Load("Prefabs/tip_positive", typeof(GameObject)) as GameObject, hitObj.transform.position - new Vector3(0f, 0f, 100f), Quaternion.identity) as GameObject;
+		tip.name = "tip_istead";
 		// The label loses its last character before it is placed between the new and old letters,
 		// e.g. a 7-character label keeps its first 6.
-		star.GetComponent<TextMesh>().text = newLetter + "  " + star.GetComponent<Tip>().SetLabel().Remove(star.GetComponent<Tip>().SetLabel().Length - 1) + "  " + oldLetter;
+		tip.GetComponent<TextMesh>().text = newLetter + "  " + tip.GetComponent<Tip>().SetLabel().Remove(tip.GetComponent<Tip>().SetLabel().Length - 1) + "  " + oldLetter;
 
 		StartCoroutine(hitObj.transform.GetComponent<Tile>().JustSwapped(hitObj.transform.GetComponent<Tile>()));
 
@@ -172,9 +172,9 @@ public class Star : MonoBehaviour {
 	/// Same refill as AddBomb: one more star, a green tint and the pulse animation.
 	/// </summary>
 	public void AddStar () {
-		GameObject star = Instantiate(Resources.Load("Prefabs/tip_positive", typeof(GameObject)) as GameObject, new Vector3(-20f, -400f, -300f), Quaternion.identity) as GameObject;
-		star.name = "tip_staradded";
-		star.GetComponent<TextMesh>().text = "+" + star.GetComponent<Tip>().SetLabel();
+		GameObject tip = Instantiate(Resources.Load("Prefabs/tip_positive", typeof(GameObject)) as GameObject, new Vector3(-20f, -400f, -300f), Quaternion.identity) as GameObject;
+		tip.name = "tip_staradded";
+		tip.GetComponent<TextMesh>().text = "+" + tip.GetComponent<Tip>().SetLabel();
 
 		starsLeft++;
 		starCount.text = starsLeft + string.Empty;
