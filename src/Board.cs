@@ -18,10 +18,11 @@ public class Board : MonoBehaviour {
 	public List<Tile> neighbTilesExtraRemove = new List<Tile>();
 	public List<Tile> tilesNeededToFall = new List<Tile>();
 	public List<Tile> tilesNeededToShift = new List<Tile>();
-	public int tilesNeededToTopUp;
+	public int tilesNeeedToTopUp;
 	public int visuallyKickedTilesCount = 1;
 	public Dictionary<string, int> wordUsed = new Dictionary<string, int>();
-	public List<float> columnsRemoved = new List<float>();
+	// The x of each emptied column, waiting for the sideways shift.
+	public List<float> rowsRemoved = new List<float>();
 	public Dictionary<int, int> tilesToTopUp = new Dictionary<int, int>();
 
 	/// <summary>
@@ -182,7 +183,7 @@ public class Board : MonoBehaviour {
 			if (tilesNeededToFall.Count == 0) { // after first fall until last tile falls
 				if(FoundTilesNeededToFall()) {
 					Downfall();
-				} else if (columnsRemoved.Count > 0) {
+				} else if (rowsRemoved.Count > 0) {
 					ShiftAside();
 				} else {
 					switch (GameManager.instance.gameType) {
@@ -199,8 +200,8 @@ public class Board : MonoBehaviour {
 								// TopUp tiles land through this branch, and each landing counts
 								// one down. When the count reaches zero, neighbours are relinked
 								// and input is unlocked again.
-								tilesNeededToTopUp--;
-								if (tilesNeededToTopUp <= 0) {
+								tilesNeeedToTopUp--;
+								if (tilesNeeedToTopUp <= 0) {
 									foreach (Tile tile in tiles) {
 										tile.SetNeighbors();
 									}
@@ -280,8 +281,8 @@ public class Board : MonoBehaviour {
 
 		// A column left with no tiles is queued for the sideways shift.
 		if (!tiles.Exists(item => item.coords.x == Sender.GetComponent<Tile>().coords.x)) {
-			columnsRemoved.Add(Sender.GetComponent<Tile>().coords.x);
-			Debug.Log("columns removed = " + columnsRemoved.Count);
+			rowsRemoved.Add(Sender.GetComponent<Tile>().coords.x);
+			Debug.Log("columns removed = " + rowsRemoved.Count);
 		}
 
 
@@ -291,7 +292,7 @@ public class Board : MonoBehaviour {
             && neighbTilesExtraRemove.Count == 0) {
 			if(FoundTilesNeededToFall()) {
 				Downfall();
-			} else if (columnsRemoved.Count > 0) {
+			} else if (rowsRemoved.Count > 0) {
 				ShiftAside();
 			} else {
 				switch (GameManager.instance.gameType) {
@@ -478,10 +479,10 @@ public class Board : MonoBehaviour {
 
 	// finding columns removed to start shift
 	bool FoundTilesNeededToShift() {
-		columnsRemoved.Sort();
+		rowsRemoved.Sort();
 		// Works from the highest removed column down. Entries whose removal leaves no tiles on one
 		// side need no shift and are dropped.
-		float columnRemoved = columnsRemoved[columnsRemoved.Count-1];
+		float columnRemoved = rowsRemoved[rowsRemoved.Count-1];
 		float columnToShift = 0.0f;
 		List<Tile> tilesToShift = tiles.FindAll(item => item.coords.x >= columnRemoved);
 		List<Tile> outPutTiles = tiles.FindAll(item => item.coords.x < columnRemoved);
@@ -489,10 +490,10 @@ public class Board : MonoBehaviour {
 
 		Debug.Log("income column removed: " + columnRemoved);
 		while (outPutTiles.Count == 0 || tilesToShift.Count == 0) {
-			columnsRemoved.Remove(columnRemoved);
-			Debug.Log("columns removed = " + columnsRemoved.Count);
-			if (columnsRemoved.Count > 0) {
-				columnRemoved = columnsRemoved[columnsRemoved.Count-1];
+			rowsRemoved.Remove(columnRemoved);
+			Debug.Log("columns removed = " + rowsRemoved.Count);
+			if (rowsRemoved.Count > 0) {
+				columnRemoved = rowsRemoved[rowsRemoved.Count-1];
 				tilesToShift = tiles.FindAll(item => item.coords.x >= columnRemoved);
 				outPutTiles = tiles.FindAll(item => item.coords.x < columnRemoved);
 			} else { // if the outermost column removed
@@ -525,7 +526,7 @@ public class Board : MonoBehaviour {
 				columnToShift = tile.coords.x-1;
 			}
 		}
-		columnsRemoved[columnsRemoved.Count-1] = columnToShift;
+		rowsRemoved[rowsRemoved.Count-1] = columnToShift;
 		Debug.Log("column to shift: " + columnToShift);
 		return false;
 	}
@@ -537,7 +538,7 @@ public class Board : MonoBehaviour {
 			foreach (Tile tileNToShift in tilesNeededToShift.ToArray()) {
 				StartCoroutine(tileNToShift.ShiftTileAside(gameOver, 500*Random.Range(0.5f,1f)));
 			}
-			Debug.Log("start shifting column: " + columnsRemoved[columnsRemoved.Count-1]);
+			Debug.Log("start shifting column: " + rowsRemoved[rowsRemoved.Count-1]);
 		} else {
 			occluder.enabled = false;
 			if (GameManager.instance.gameType == 0 && !GameManager.instance.gameOver) SaveBoardState(0, GameManager.instance.gameLanguage);
@@ -549,14 +550,14 @@ public class Board : MonoBehaviour {
 		if (tilesNeededToShift.Count == 0) {
 			// Removes the column that was just shifted, which is the last entry, so the next
 			// ShiftAside handles the next one down.
-			columnsRemoved.Remove(columnsRemoved[columnsRemoved.Count-1]);
-			Debug.Log("last tile of a column shifted; columns left to shift: " + columnsRemoved.Count);
+			rowsRemoved.Remove(rowsRemoved[rowsRemoved.Count-1]);
+			Debug.Log("last tile of a column shifted; columns left to shift: " + rowsRemoved.Count);
 
 			// playing sound
 			GameManager.instance.sounds[0].pitch = 1.75f;
 			GameManager.instance.sounds[0].Play();
 
-			if (columnsRemoved.Count > 0) {
+			if (rowsRemoved.Count > 0) {
 				ShiftAside();
 			} else {
 				Debug.Log("last tile shifted!");
@@ -639,10 +640,10 @@ public class Board : MonoBehaviour {
 		toppingUp = true;
 
 		tileObj = Resources.Load("Prefabs/tile_", typeof(GameObject)) as GameObject;
-		tilesNeededToTopUp = 0;
+		tilesNeeedToTopUp = 0;
 		foreach (int col in tilesToTopUp.Keys) {
 			for(int i = tilesToTopUp[col]; i > 0; i--) {
-				tilesNeededToTopUp++;
+				tilesNeeedToTopUp++;
 
 				// The new tiles of a column take its top empty rows, e.g. 2 missing tiles on a
 				// 12-row board go to rows 10 and 11. They spawn 7 rows higher and fall in.
